@@ -1,0 +1,17 @@
+namespace Obdafen.Shared {
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="ClientAvailabilityType", Namespace="http://schemas.datacontract.org/2004/07/Obdafen.Shared")]
+    public enum ClientAvailabilityType : int {
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Unknown = 0,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Test = 1,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Regular = 2,
+    }
+}

@@ -1,0 +1,84 @@
+using System;
+using System.IO;
+
+namespace Shared
+{
+    public static class OperationMode
+    {
+        private static OperationModeEnum s_Mode = OperationModeEnum.Online;
+        private static bool? s_Shadow = null;
+        private static bool? s_Trace = null;
+        private static bool? s_Debug = null;
+
+        public static OperationModeEnum Get()
+        {
+            if (s_Mode == OperationModeEnum.Online)
+            {
+                s_Mode = System.IO.File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + @"local.txt") ? OperationModeEnum.Local : OperationModeEnum.Online;
+            }
+            return s_Mode;
+        }
+
+        public static bool IsShadowMode
+        {
+            get
+            {
+                if (!s_Shadow.HasValue)
+                {
+                    s_Shadow = System.IO.File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + @"shadow.txt");
+                }
+                return s_Shadow.Value;
+            }
+        }
+
+        public static string ServerUrl
+        {
+            get
+            {
+                if (IsShadowMode)
+                {
+                    return @"https://updates-test.example/VersionManagement/v1/basic";
+                }
+
+                return @"https://ws.vendor.example/VersionManagement/v1/basic";
+            }
+        }
+
+        public static string LoggingServerUrl
+        {
+            get
+            {
+                if (IsShadowMode)
+                {
+                    return @"https://updates-test.example/Logging/v1/basic";
+                }
+
+                return @"https://ws.vendor.example/Logging/v1/basic";
+            }
+        }
+
+        public static bool IsTraceMode
+        {
+            get
+            {
+                if (s_Trace == null)
+                {
+                    s_Trace = System.IO.File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + @"trace.txt");
+                }
+                return s_Trace.Value;
+            }
+        }
+
+        public static bool IsDebugMode
+        {
+            get
+            {
+                if (s_Debug == null)
+                {
+                    s_Debug = System.IO.File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + @"debug.txt");
+                }
+                return s_Debug.Value;
+            }
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System.Threading;
+using Shared;
+
+namespace Tallarix
+{
+	class MainClass
+	{
+		public static void Main (string[] args)
+		{
+		    bool hasano;
+		    // The mutex name combines a branding string with the OEM product id, so each branded
+		    // build gets its own single-instance lock.
+		    string mutexName = BrandingResourceResolver.GetString("MutexName") + BrandingResourceResolver.GetOemIdProperty("PID");
+		    // The mutex is held for the whole GTK main loop, so a second launch of the same build
+		    // sees hasano false and exits without opening a window.
+		    using (new Mutex(true, mutexName, out hasano))
+		    {
+                // Only the first instance, which created and now owns the mutex, initialises GTK
+                // and builds the UI.
+                if (hasano)
+                {
+                    Gtk.Application.Init();
+                    var window = new MainWindow();
+                    var mainController = new Controller(new DesktopSpecific(), window);
+                    Gtk.Application.Run();
+                }
+            }
+		}
+	}
+}
