@@ -1,3 +1,4 @@
+namespace Tallarix.LogServer {
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.ServiceContractAttribute(ConfigurationName="ILogging")]
 public interface ILogging {
@@ -13,4 +14,5 @@ public interface ILogging {
     
     [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/ILogging/SendLogFile", ReplyAction="http://tempuri.org/ILogging/SendLogFileResponse")]
     System.Threading.Tasks.Task<Tallarix.LogServer.BasicResponseData> SendLogFileAsync(Tallarix.LogServer.LogFileMessage logFileMessage);
+}
 }

@@ -1,3 +1,4 @@
+namespace Tallarix.SyleDex {
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 [System.ServiceModel.ServiceContractAttribute(ConfigurationName="IVersionManagement")]
 public interface IVersionManagement {
@@ -37,4 +38,5 @@ public interface IVersionManagement {
     
     [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IVersionManagement/CheckCardType", ReplyAction="http://tempuri.org/IVersionManagement/CheckCardTypeResponse")]
     System.Threading.Tasks.Task<Tallarix.SyleDex.CheckCardTypeResponse> CheckCardTypeAsync(Tallarix.SyleDex.CheckCardTypeRequest request);
+}
 }

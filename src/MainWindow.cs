@@ -9,6 +9,7 @@ using Action = System.Action;
 using Application = Gtk.Application;
 using Trace = System.Diagnostics.Trace;
 using Version = System.Version;
+using Utils = Tallarix.Utils;
 using System.Diagnostics;
 using System.Linq;
 
@@ -497,7 +498,7 @@ public class MainWindow : Gtk.Window, IPlatformUI
 		FWProgressPanel.Reset();
 		var fileName = string.Empty;
 		IsFormClosingEnabled = false;
-		if (OperationMode.Get() == OperationMode.OPERATION_MODE.Local || !BrandingResourceResolver.CheckFeature("OnlineMode"))
+		if (OperationMode.Get() == OperationModeEnum.Local || !BrandingResourceResolver.CheckFeature("OnlineMode"))
 		{
 			FWUpgradePanel.UpgradeButtonEnabled = false;
 			FwChooser.CallFirmwareChooser();
@@ -745,7 +746,7 @@ public class MainWindow : Gtk.Window, IPlatformUI
             modes.Add("Shadow");
         }
 
-        if (OperationMode.Get() == OperationMode.OPERATION_MODE.Local)
+        if (OperationMode.Get() == OperationModeEnum.Local)
         {
             modes.Add("Local");
         }
@@ -754,7 +755,7 @@ public class MainWindow : Gtk.Window, IPlatformUI
         string modesText = modes.Count == 0 ? "" : "(" + string.Join(",", modes.ToArray()) + ")";
 
         Version version = Assembly.GetEntryAssembly().GetName().Version;
-        this.Title = OperationMode.Get() == OperationMode.OPERATION_MODE.Local ?
+        this.Title = OperationMode.Get() == OperationModeEnum.Local ?
             string.Format(BrandingResourceResolver.GetString("MainWindowTitleFormat_5_Components"), version.Major, version.Minor, version.Build, version.Revision, modesText) :
             string.Format(BrandingResourceResolver.GetString("MainWindowTitleFormat_3_Components"), version.Minor, version.Build, modesText);
         

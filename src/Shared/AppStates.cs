@@ -1,11 +1,11 @@
 namespace Shared {
     
     /// <summary>
-    /// Online is zero, so a default-initialised AppStates value reads as Online.
+    /// Connected is zero, so a default-initialised AppStates value reads as Connected.
     /// </summary>
     public enum AppStates {
         
-        Online = 0,
+        Connected = 0,
         
         Offline = 1,
     }

@@ -562,7 +562,7 @@ namespace Shared
                                 Frequency frequency = new Frequency(info);
                                 // Only regular frequencies that are allowed to transmit are
                                 // offered.
-                                if(frequency.Type == FrequenciesType.regular && frequency.TransmitType != FrequenciesTransmitType.noTransmit)
+                                if(frequency.Type == (int)Frequency.TypeEnum.Normal && frequency.TransmitType != (int)Frequency.TransmitTypeEnum.Deny)
                                 {
                                     freqs.AddFrequency(frequency);
                                 }
@@ -737,7 +737,7 @@ namespace Shared
 
         public int SetFineAntenna(bool qualityBoost)
         {
-            FINE_ANTENNA fineAntenna = qualityBoost ? FINE_ANTENNA.FINE_ANTENNA_ON : FINE_ANTENNA.FINE_ANTENNA_OFF;
+            FINE_ANTENNA fineAntenna = qualityBoost ? FINE_ANTENNA.FINE_ANTENNA_TWO_ANTENNAS : FINE_ANTENNA.FINE_ANTENNA_ONE_ANTENNA;
             return ABL_SetFineAntenna(_abl, fineAntenna);
         }
 

@@ -35,7 +35,7 @@ namespace Shared
         {
             Value = (frequencyInfoEntry.Frequency / 1000).ToString();
             TransmitType = (int)frequencyInfoEntry.TransmitType;
-            BondingChannel = frequencyInfoEntry.BoundingChannel;
+            BondingChannel = (int)frequencyInfoEntry.BoundingChannel;
             if (frequencyInfoEntry.IsTypeDfs == 1)
             {
                 Type = 1;

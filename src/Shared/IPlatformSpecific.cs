@@ -1,4 +1,6 @@
 using System;
+using Tallarix.LogServer;
+using Tallarix.SyleDex;
 
 namespace Shared
 {

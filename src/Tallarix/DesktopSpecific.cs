@@ -3,6 +3,8 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Reflection;
 using Shared;
+using Tallarix.LogServer;
+using Tallarix.SyleDex;
 
 namespace Tallarix
 {

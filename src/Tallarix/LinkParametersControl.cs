@@ -9,6 +9,7 @@ using Action = System.Action;
 using Application = Gtk.Application;
 using Exception = System.Exception;
 using Object = GLib.Object;
+using Region = Shared.Region;
 using Task = System.Threading.Tasks.Task;
 
 namespace Tallarix

@@ -1,0 +1,45 @@
+namespace Tallarix.SyleDex {
+    using System.Runtime.Serialization;
+    
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="GetNewVersionResponse", Namespace="http://schemas.datacontract.org/2004/07/Obdafen.ClientWebApi.Contracts")]
+    public class GetNewVersionResponse : object, System.Runtime.Serialization.IExtensibleDataObject {
+        
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        private byte[] NewVersionFileBytesField;
+        
+        private string NewVersionFileNameField;
+        
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public byte[] NewVersionFileBytes {
+            get {
+                return this.NewVersionFileBytesField;
+            }
+            set {
+                this.NewVersionFileBytesField = value;
+            }
+        }
+        
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string NewVersionFileName {
+            get {
+                return this.NewVersionFileNameField;
+            }
+            set {
+                this.NewVersionFileNameField = value;
+            }
+        }
+    }
+}

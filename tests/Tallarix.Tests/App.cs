@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using Shared;
+using Tallarix;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tallarix.Tests
+{
+    /// <summary>
+    /// The program as MainClass starts it (MainWindow and Controller with DesktopSpecific), in Local
+    /// mode, on a GTK thread of its own, with the device stand-in's unit file in the temp folder.
+    /// </summary>
+    public sealed class App
+    {
+        private static readonly object s_Lock = new object();
+        private static App s_Instance;
+
+        /// <summary>Created on first use, not in a type initializer: the GTK thread must not wait for one.</summary>
+        public static App Instance
+        {
+            get
+            {
+                lock (s_Lock)
+                {
+                    return s_Instance ?? (s_Instance = new App());
+                }
+            }
+        }
+
+        public readonly string UnitFile = Path.Combine(Path.GetTempPath(), "tallarix-tests-unit.txt");
+        public MainWindow Window;
+        public Controller Controller;
+
+        private App()
+        {
+            File.WriteAllText(AppDomain.CurrentDomain.BaseDirectory + "local.txt", "");
+            Environment.SetEnvironmentVariable("TALLARIX_UNIT", UnitFile);
+            File.Delete(UnitFile);
+            var ready = new ManualResetEvent(false);
+            Exception error = null;
+            new Thread(() =>
+            {
+                try
+                {
+                    Gtk.Application.Init();
+                    Window = new MainWindow();
+                    Controller = new Controller(new DesktopSpecific(), Window);
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+                ready.Set();
+                Gtk.Application.Run();
+            }) { IsBackground = true }.Start();
+            ready.WaitOne();
+            if (error != null) throw new Exception("the program did not start", error);
+        }
+
+        /// <summary>Runs f on the GTK thread and returns its result.</summary>
+        public T Run<T>(Func<T> f)
+        {
+            T result = default(T);
+            Exception error = null;
+            var done = new ManualResetEvent(false);
+            Gtk.Application.Invoke(delegate
+            {
+                try { result = f(); }
+                catch (Exception e) { error = e; }
+                done.Set();
+            });
+            Assert.True(done.WaitOne(30000), "GTK thread did not answer");
+            if (error != null) throw new Exception("on the GTK thread", error);
+            return result;
+        }
+
+        public void Run(Action a) => Run(() => { a(); return 0; });
+
+        /// <summary>Waits until condition, checked on the GTK thread, holds.</summary>
+        public void WaitFor(Func<bool> condition, string what, int seconds = 30)
+        {
+            var until = DateTime.Now.AddSeconds(seconds);
+            while (!Run(condition))
+            {
+                Assert.True(DateTime.Now < until, "timed out waiting for " + what);
+                Thread.Sleep(100);
+            }
+        }
+
+        public static T Get<T>(object owner, string field) =>
+            (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+
+        public static object Call(object owner, string method, params object[] args) =>
+            owner.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(owner, args);
+
+        public string Label(object owner, string field) => Run(() => Get<Gtk.Label>(owner, field).Text);
+
+        public T Widget<T>(string field) => Get<T>(Window, field);
+    }
+}
