@@ -86,18 +86,67 @@ namespace Tallarix.Tests
             var until = DateTime.Now.AddSeconds(seconds);
             while (!Run(condition))
             {
+                if (postError != null) throw new Exception("a posted call failed", postError);
                 Assert.True(DateTime.Now < until, "timed out waiting for " + what);
                 Thread.Sleep(100);
             }
         }
 
+        /// <summary>Queues a on the GTK thread without waiting, for calls that open a modal dialog.</summary>
+        public void Post(Action a) => Gtk.Application.Invoke(delegate
+        {
+            try { a(); }
+            catch (Exception e) { postError = e; }
+        });
+
+        private Exception postError;
+
+        /// <summary>Waits for a shown top-level window of type T, such as a dialog in its own loop.</summary>
+        public T WaitForWindow<T>(string what) where T : Gtk.Window
+        {
+            T found = null;
+            WaitFor(() => (found = Array.Find(Gtk.Window.ListToplevels(), w => w is T && w.Visible) as T) != null, what);
+            return found;
+        }
+
+        public bool Shows(string field) => Get<Gtk.Widget>(Window, field).Visible;
+
+        public string PopupText => Get<Gtk.Label>(Get<Popup>(Window, "PopupNotification"), "PopupText").Text;
+
+        /// <summary>Waits for the result popup, checks its text and closes it.</summary>
+        public void ExpectPopup(string text, int seconds = 60)
+        {
+            WaitFor(() => Shows("PopupNotification"), "the popup \"" + text + "\"", seconds);
+            Assert.Equal(text, Run(() => PopupText));
+            Run(() => Get<Popup>(Window, "PopupNotification").Visible = false);
+        }
+
+        public void Unplug()
+        {
+            File.Delete(UnitFile);
+            WaitFor(() => Shows("NoConnectionImage"), "the unit to be unplugged");
+        }
+
+        /// <summary>Unplugs any unit, then plugs in one with these state-file lines and waits until it is read.</summary>
+        public void Plug(params string[] lines)
+        {
+            Unplug();
+            File.WriteAllLines(UnitFile, lines);
+            var upgradePanel = Get<FWUpgradePanel>(Window, "FWUpgradePanel");
+            WaitFor(() => !Shows("NoConnectionImage") && Get<Gtk.Label>(upgradePanel, "DeviceStatusLabel").Text != "Checking Device...", "the unit to be read");
+        }
+
         public static T Get<T>(object owner, string field) =>
             (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
 
+        /// <summary>Calls the handler of that name that takes these arguments (GTK's own overloads take fewer).</summary>
         public static object Call(object owner, string method, params object[] args) =>
-            owner.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(owner, args);
+            Array.Find(owner.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public),
+                m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(owner, args);
 
         public string Label(object owner, string field) => Run(() => Get<Gtk.Label>(owner, field).Text);
+
+        public bool Visible(object owner, string field) => Run(() => Get<Gtk.Widget>(owner, field).Visible);
 
         public T Widget<T>(string field) => Get<T>(Window, field);
     }

@@ -10,6 +10,7 @@ namespace Tallarix.Tests
         {
             var app = App.Instance;
             app.WaitFor(() => app.Window.Visible, "the main window");
+            app.Unplug();
             var version = typeof(MainWindow).Assembly.GetName().Version;
             var entry = Assembly.GetEntryAssembly().GetName().Version;
 
