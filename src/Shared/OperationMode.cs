@@ -9,6 +9,7 @@ namespace Shared
         private static bool? s_Shadow = null;
         private static bool? s_Trace = null;
         private static bool? s_Debug = null;
+        private static string s_Server = null;
 
         public static OperationModeEnum Get()
         {
@@ -31,16 +32,30 @@ namespace Shared
             }
         }
 
+        /// <summary>
+        /// server.txt beside the executable, when present, holds a scheme, host and port (e.g.
+        /// https://localhost:5443) that replace those of both service URLs; the paths stay.
+        /// </summary>
+        private static string OnServer(string url)
+        {
+            if (s_Server == null)
+            {
+                string path = System.AppDomain.CurrentDomain.BaseDirectory + @"server.txt";
+                s_Server = System.IO.File.Exists(path) ? System.IO.File.ReadAllText(path).Trim().TrimEnd('/') : string.Empty;
+            }
+            return s_Server == string.Empty ? url : s_Server + new Uri(url).AbsolutePath;
+        }
+
         public static string ServerUrl
         {
             get
             {
                 if (IsShadowMode)
                 {
-                    return @"https://updates-test.example/VersionManagement/v1/basic";
+                    return OnServer(@"https://updates-test.example/VersionManagement/v1/basic");
                 }
 
-                return @"https://ws.vendor.example/VersionManagement/v1/basic";
+                return OnServer(@"https://ws.vendor.example/VersionManagement/v1/basic");
             }
         }
 
@@ -50,10 +65,10 @@ namespace Shared
             {
                 if (IsShadowMode)
                 {
-                    return @"https://updates-test.example/Logging/v1/basic";
+                    return OnServer(@"https://updates-test.example/Logging/v1/basic");
                 }
 
-                return @"https://ws.vendor.example/Logging/v1/basic";
+                return OnServer(@"https://ws.vendor.example/Logging/v1/basic");
             }
         }
 
