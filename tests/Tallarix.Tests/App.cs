@@ -14,7 +14,7 @@ namespace Tallarix.Tests
     /// The program as MainClass starts it (MainWindow and Controller with DesktopSpecific), in Local
     /// mode, on a GTK thread of its own, with the device stand-in's unit file in the temp folder.
     /// </summary>
-    public sealed class App
+    public sealed partial class App
     {
         private static readonly object s_Lock = new object();
         private static App s_Instance;
@@ -31,15 +31,29 @@ namespace Tallarix.Tests
             }
         }
 
+#if ONLINE
+        public readonly string UnitFile = Path.Combine(Path.GetTempPath(), "tallarix-tests-online-unit.txt");
+#else
         public readonly string UnitFile = Path.Combine(Path.GetTempPath(), "tallarix-tests-unit.txt");
+#endif
         public MainWindow Window;
         public Controller Controller;
+        /// <summary>How often the program quit its GTK loop; the loop is entered again for the next test.</summary>
+        public int Quits;
 
         private App()
         {
-            File.WriteAllText(AppDomain.CurrentDomain.BaseDirectory + "local.txt", "");
+            // Without an AppDomain of its own (see xunit.runner.json) the base directory is the test
+            // host's; the program looks for its mode files there, so it is pointed at this folder.
+            var setup = (AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(AppDomain.CurrentDomain);
+            setup.ApplicationBase = Path.GetDirectoryName(typeof(App).Assembly.Location) + Path.DirectorySeparatorChar;
             Environment.SetEnvironmentVariable("TALLARIX_UNIT", UnitFile);
             File.Delete(UnitFile);
+#if ONLINE
+            StartServer();
+#else
+            File.WriteAllText(AppDomain.CurrentDomain.BaseDirectory + "local.txt", "");
+#endif
             var ready = new ManualResetEvent(false);
             Exception error = null;
             new Thread(() =>
@@ -55,10 +69,20 @@ namespace Tallarix.Tests
                     error = e;
                 }
                 ready.Set();
-                Gtk.Application.Run();
+                while (true)
+                {
+                    Gtk.Application.Run();
+                    Quits++;
+                }
             }) { IsBackground = true }.Start();
             ready.WaitOne();
             if (error != null) throw new Exception("the program did not start", error);
+#if ONLINE
+            // The unit with user statistics is read at start, before the first upload pass.
+            var upgradePanel = Get<FWUpgradePanel>(Window, "FWUpgradePanel");
+            WaitFor(() => !Shows("NoConnectionImage") && Get<Gtk.Label>(upgradePanel, "DeviceStatusLabel").Text != "Checking Device...", "the first unit to be read");
+            WaitFor(() => Directory.GetFiles(Path.GetTempPath(), "tallarix_statistics_*").Length > 0, "the statistics file");
+#endif
         }
 
         /// <summary>Runs f on the GTK thread and returns its result.</summary>
