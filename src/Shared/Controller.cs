@@ -90,8 +90,10 @@ namespace Shared
                 Task.Factory.StartNew(() =>
                 {
 
-                    // The first pass passes true while the device is still being read. The second
-                    // pass, after UpdateDevice, passes false with the fresh data.
+                    // The first pass passes true while the device is still being read, so it must
+                    // not show what the previous unit left there. The second pass, after
+                    // UpdateDevice, passes false with the fresh data.
+                    _api.DeviceInfo.Clear();
                     _ui.UpdateComponents(_api.DeviceInfo, true);
                     _ui.UpdateRegisteredDevice(_api.RegisteredReceiversList, _api.DeviceInfo);
 

@@ -16,7 +16,9 @@ if [ ! -f "$cert/localhost.pfx" ]; then
     -addext subjectAltName=DNS:localhost -keyout "$cert/localhost.key" -out "$cert/localhost.pem" 2>/dev/null
   openssl pkcs12 -export -out "$cert/localhost.pfx" -inkey "$cert/localhost.key" -in "$cert/localhost.pem" -passout pass:
 fi
-cert-sync --quiet "$cert/localhost.pem" >/dev/null
+# cert-sync makes Mono's store hold exactly the bundle it is given: the system's CAs and this one.
+cat /etc/ssl/certs/ca-certificates.crt "$cert/localhost.pem" > "$cert/bundle.pem"
+cert-sync --quiet "$cert/bundle.pem" >/dev/null
 
 dotnet build "$here/VersionServer.csproj" -c Release -o "$here/bin/out" -v q -nologo >/dev/null
 nohup dotnet "$here/bin/out/VersionServer.dll" --port "$port" --data "$data" --cert "$cert/localhost.pfx" \
