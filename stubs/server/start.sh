@@ -17,7 +17,10 @@ if [ ! -f "$cert/localhost.pfx" ]; then
   openssl pkcs12 -export -out "$cert/localhost.pfx" -inkey "$cert/localhost.key" -in "$cert/localhost.pem" -passout pass:
 fi
 # cert-sync makes Mono's store hold exactly the bundle it is given: the system's CAs and this one.
+# It runs twice: where another localhost certificate was trusted before, the first run stores the
+# new one and then removes the old one under the same file name.
 cat /etc/ssl/certs/ca-certificates.crt "$cert/localhost.pem" > "$cert/bundle.pem"
+cert-sync --quiet "$cert/bundle.pem" >/dev/null
 cert-sync --quiet "$cert/bundle.pem" >/dev/null
 
 dotnet build "$here/VersionServer.csproj" -c Release -o "$here/bin/out" -v q -nologo >/dev/null
