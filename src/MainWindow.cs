@@ -711,14 +711,18 @@ public class MainWindow : Gtk.Window, IPlatformUI
     {
         ClientType = clientType;
 
+        // The card type may have come first; it is kept so this answer does not drop it.
         Application.Invoke(delegate
         {
-            BuildTitle();
+            BuildTitle(cardType);
         });
     }
 
+    private string cardType = string.Empty;
+
     public void OnUpdateCardType(string cardType)
     {
+        this.cardType = cardType;
         Application.Invoke(delegate
         {
             BuildTitle(cardType);
