@@ -17,7 +17,6 @@ namespace Tallarix.Tests
         public const string Serial = "TLX000000012345";
         public string Data;
         public int Port;
-        public string Uid;
 
         public static readonly string[] StatisticsUnit = { "side=TX", "serial=" + Serial, "amn=2.1.3", "statistics=0,0,1,0" };
 
@@ -42,8 +41,7 @@ namespace Tallarix.Tests
 
             var uidPath = new DesktopSpecific().GetTallarixUidPath();
             if (!File.Exists(uidPath)) File.WriteAllText(uidPath, Guid.NewGuid().ToString());
-            Uid = File.ReadAllText(uidPath);
-            File.WriteAllText(Path.Combine(Data, "clienttypes.txt"), Uid + "=Beta\n");
+            File.WriteAllText(Path.Combine(Data, "clienttypes.txt"), File.ReadAllText(uidPath) + "=Beta\n");
             File.WriteAllText(Path.Combine(Data, "cardtypes.txt"), Serial + "=Test\n");
             foreach (var old in Directory.GetFiles(Path.GetTempPath(), "tallarix_statistics_*")) File.Delete(old);
             File.WriteAllLines(UnitFile, StatisticsUnit);
