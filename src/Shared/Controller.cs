@@ -89,20 +89,29 @@ namespace Shared
 
                 Task.Factory.StartNew(() =>
                 {
+                    try
+                    {
+                        // The first pass passes true while the device is still being read, so it
+                        // must not show what the previous unit left there. The second pass, after
+                        // UpdateDevice, passes false with the fresh data.
+                        _api.DeviceInfo.Clear();
+                        _ui.UpdateComponents(_api.DeviceInfo, true);
+                        _ui.UpdateRegisteredDevice(_api.RegisteredReceiversList, _api.DeviceInfo);
 
-                    // The first pass passes true while the device is still being read, so it must
-                    // not show what the previous unit left there. The second pass, after
-                    // UpdateDevice, passes false with the fresh data.
-                    _api.DeviceInfo.Clear();
-                    _ui.UpdateComponents(_api.DeviceInfo, true);
-                    _ui.UpdateRegisteredDevice(_api.RegisteredReceiversList, _api.DeviceInfo);
-
-                    _api.UpdateDevice();
-                    _webApi.LogToServer("Connected to device", LogType.LogTypeInfo, _api.DeviceInfo);
-                    _ui.UpdateComponents(_api.DeviceInfo, false);
-                    _ui.UpdateRegisteredDevice(_api.RegisteredReceiversList, _api.DeviceInfo);
-                    _webApi.CheckCardType(_api.DeviceInfo.SerialNumber);
-                    _api.UpdateInProgress = false;
+                        _api.UpdateDevice();
+                        _webApi.LogToServer("Connected to device", LogType.LogTypeInfo, _api.DeviceInfo);
+                        _ui.UpdateComponents(_api.DeviceInfo, false);
+                        _ui.UpdateRegisteredDevice(_api.RegisteredReceiversList, _api.DeviceInfo);
+                        _webApi.CheckCardType(_api.DeviceInfo.SerialNumber);
+                    }
+                    catch (Exception ex)
+                    {
+                        Trace.WriteLine(ex.Message);
+                    }
+                    finally
+                    {
+                        _api.UpdateInProgress = false;
+                    }
                 });
 
             }

@@ -36,9 +36,9 @@ namespace Shared
         public static Version ToVersion(this string str)
         {
             var ver = new Version(0, 0, 0, 0);
-            if (str != string.Empty)
+            if (str != string.Empty && Version.TryParse(str, out var parsed))
             {
-                Version.TryParse(str, out ver);
+                ver = parsed;
             }
             return ver;
         }    

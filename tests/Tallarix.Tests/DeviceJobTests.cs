@@ -41,6 +41,11 @@ namespace Tallarix.Tests
             Assert.Equal("Device is OK", Status);
             Assert.True(app.Run(() => app.Shows("TabLinkConfigLabel") && app.Shows("TabFailSafeLabel")));
 
+            // A firmware version that is no version reads as none, and the next unit is read as usual.
+            app.Plug(With("amn=2.x"));
+            Assert.Equal("N/A", app.Label(Info, "FWLabel"));
+            Assert.Equal("Problem with the device\nPress the button to upgrade the firmware", Status);
+
             app.Plug(With("side=RX"));
             Assert.Equal("Ground Unit", app.Label(Info, "ModuleLabel"));
             Assert.False(app.Run(() => app.Shows("TabLinkConfigLabel")));
