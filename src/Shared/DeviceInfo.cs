@@ -107,6 +107,7 @@ namespace Shared
         public DeviceInfo Clone()
         {
             var info = (DeviceInfo)MemberwiseClone();
+            info.RegisteredDevices = RegisteredDevices?.ToList();
             if (HasFailSafe)
             {
                 info.FailSafeChannelData = (byte[]) FailSafeChannelData.Clone();
@@ -128,8 +129,9 @@ namespace Shared
 
         public SbusFailsafeChannel[] GetFailSafeData()
         {
+            // Channels beyond those held stay zero, which reads as HOLD.
             var channels = new SbusFailsafeChannel[18];
-            for (int i = 0; i < channels.Length; i++)
+            for (int i = 0; i < Math.Min(channels.Length, FailSafeChannelUpdate.Length); i++)
             {
                 channels[i].Type = (SBUS_FAILSAFE_CHANNEL_TYPE) FailSafeChannelUpdate[i];
                 channels[i].Value = FailSafeChannelData[i];

@@ -219,7 +219,7 @@ namespace Tallarix
         private void SetComboboxes(DeviceInfo device)
         {
             _ignoreSettingSelectedIndex = true;
-            TimeoutCombobox.Active = (int)device.FailSafeTimeout;
+            TimeoutCombobox.Active = (int)device.FailSafeTimeout - 1;
 
             //Sbus Rate manual selection
             SBusRateCombobox.Active = device.SBUSRate == 6300 ? 0 : 1;
@@ -259,7 +259,7 @@ namespace Tallarix
                     if (index > 100)
                         index = 100;
                     else if (index < -100)
-                        index = 100;
+                        index = -100;
                     
                     // Keeps the low byte of the little-endian int, i.e. two's complement: -100
                     // becomes 0x9C.
