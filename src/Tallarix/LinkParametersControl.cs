@@ -297,7 +297,7 @@ namespace Tallarix
 
 		private void SetValues(DeviceInfo deviceInfo)
 		{
-			if (deviceInfo.BoardSide == SIDE.TX)
+			if (deviceInfo.BoardSide == SIDE.TX || !_subRegionsMap.ContainsKey(deviceInfo.Region))
 			{
 				// This set of regions must match the keys of _subRegionsMap, because
 				// ConfigurationDataChanged indexes that map whenever the link mode combo is
@@ -356,7 +356,7 @@ namespace Tallarix
 			UpgradeParametersLabel.Sensitive = UpgradeParametersButton.Sensitive = false;
 			// Bandwidth is read from the radio buttons only when the unit offers more than one
 			// choice.
-			if (_deviceInfo.BandwidthList.Length > 1)
+			if (_deviceInfo.BandwidthList != null && _deviceInfo.BandwidthList.Length > 1)
 			    NewDeviceInfo.Bandwidth = M20RadioButton.Active ? Bandwidth._20M : Bandwidth._40M;
             if (_deviceInfo.SupportQualityBoost)
 			{
