@@ -174,11 +174,6 @@ namespace Tallarix
 			finally
 			{
 				_locker.ExitWriteLock();
-				if (_deviceHandle == IntPtr.Zero)
-				{
-					if (UsbDisconnected != null)
-						UsbDisconnected();
-				}
 			}
         }
 

@@ -74,8 +74,41 @@ namespace Tallarix.Tests
                 Assert.Equal(new byte[] { 0x9C, 0xFB, 100, 0 }, sbus.NewDeviceInfo.FailSafeChannelData.Take(4).ToArray());
                 Assert.Equal(new byte[] { 1, 1, 1, 0 }, sbus.NewDeviceInfo.FailSafeChannelUpdate.Take(4).ToArray());
                 Assert.True(App.Get<EventBox>(sbus, "UpdateFailSafeParametersEventbox").Sensitive);
+
+                // Any side: 2 s is the second item. No channels held: all 18 are sent as Hold.
+                device.BoardSide = SIDE.RX;
+                sbus.Initialize(device);
+                Assert.Equal(1, App.Get<ComboBox>(sbus, "TimeoutCombobox").Active);
+                Assert.All(new DeviceInfo().GetFailSafeData(), c => Assert.Equal(SBUS_FAILSAFE_CHANNEL_TYPE.SBUS_FAILSAFE_CHANNEL_TYPE_HOLD, c.Type));
                 sbus.Destroy();
             });
+        }
+
+        [Fact]
+        public void LinkChangesNeedNeitherALinkModeMapNorABandwidthList()
+        {
+            app.Run(() =>
+            {
+                var link = new LinkParametersControl();
+                link.Initialize(new DeviceInfo { BoardSide = SIDE.RX, Region = Region.INDUSTRIAL, BandwidthList = null });
+                link.ConfigurationDataChanged();
+                Assert.False(App.Get<ComboBox>(link, "LinkModeCombobox").Visible);
+                link.Destroy();
+            });
+        }
+
+        [Fact]
+        public void ClosingTheConnectionReportsOneDisconnectAndNoneWhenNothingIsOpen()
+        {
+            app.Plug("side=TX");
+            var usb = new UsbConnection();
+            int disconnects = 0;
+            usb.UsbDisconnected += () => disconnects++;
+            usb.Close();
+            Assert.Equal(0, disconnects);
+            Assert.True(usb.Open());
+            usb.Close();
+            Assert.Equal(1, disconnects);
         }
 
         [Fact]
