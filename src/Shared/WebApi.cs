@@ -132,7 +132,7 @@ namespace Shared
                 waitTime = waitTime * 102 / 100;
             }
 
-            while (i++ < 100)
+            while (i <= 100)
             {
                 if (_isDownloadingFw)
                 {
@@ -166,6 +166,7 @@ namespace Shared
             catch (Exception)
             {
                 _downloading = false;
+                _responseBytes = null;
                 FWwaiting.Set();
                 DownloadWaiting.Set();
             }

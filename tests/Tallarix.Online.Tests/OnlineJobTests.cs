@@ -57,6 +57,21 @@ namespace Tallarix.Tests
             app.WaitFor(() => App.Get<Gtk.Label>(progress, "SWDownloadPercent").Text != "0%", "download progress");
             app.ExpectPopup("Update Succeeded!", 90);
             Assert.Equal(File.ReadAllBytes(app.Firmware), File.ReadAllBytes(app.UnitFile + ".fw"));
+
+            // A newer file that the service fails to read: the download fails, and so does the upgrade.
+            var unreadable = Path.Combine(app.Data, "firmware", "fw_2.3.0_UAV200_a.amn");
+            System.Diagnostics.Process.Start("ln", "-s missing " + unreadable).WaitForExit();
+            try
+            {
+                app.Plug(Unit());
+                WaitForStatus("Newer Firmware Version Exists 2.3.0");
+                app.Run(() => App.Call(app.Window, "OnFWUpgradePanelUpgradeButtonClick", null, EventArgs.Empty));
+                app.ExpectPopup("Update Failed!", 90);
+            }
+            finally
+            {
+                File.Delete(unreadable);
+            }
         }
 
         [Fact]
