@@ -279,7 +279,8 @@ public class MainWindow : Gtk.Window, IPlatformUI
 				FWUpgradePanel.Initialize(device, uiUpdatingInProgress);
 				FWProgressPanel.Initialize();
 				
-				// Second tab
+				// Second tab; a unit that does not qualify keeps no tab of the previous one.
+				TabLinkConfigLabel.Visible = TabFailSafeLabel.Visible = secondTabEnabled = thirdTabEnabled = false;
 				if (isDeviceReal && 
 				    device.BoardSide == SIDE.TX &&
 				    BrandingResourceResolver.CheckFeature("LinkParameters") &&

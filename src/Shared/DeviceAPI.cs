@@ -863,7 +863,13 @@ namespace Shared
                 {
                     foreach (var filePath in Directory.GetFiles(Path.GetTempPath(), STATISTICS_PREFIX + "*"))
                     {
-                        SendStatisticsFile(filePath);
+                        try
+                        {
+                            SendStatisticsFile(filePath);
+                        }
+                        catch (Exception)
+                        {
+                        }
                     }
                 }
                 catch (Exception)

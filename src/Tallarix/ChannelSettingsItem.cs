@@ -51,6 +51,7 @@ namespace Tallarix
         public ChannelSettingsItem(uint index)
         {
             Build();
+            image2.Pixbuf = Utils.ResolveImage("singleLine");
             Header = index.ToString();
         }
         
