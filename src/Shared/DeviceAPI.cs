@@ -269,13 +269,13 @@ namespace Shared
             // device.
             if (DeviceInfo.BoardSide == SIDE.UNKNOWN)
                 return;
-            UpdateisBootLoader();
+            UpdateIsBootLoader();
             // In boot mode only the product ID is read; all other settings are skipped.
             if(DeviceInfo.InBootMode != false)
-                UpdateProduсtId();
+                UpdateProductId();
             else
             {
-                UpdateProduсtId();
+                UpdateProductId();
                 UpdateFineAntenna();
                 UpdateRegion();
                 UpdateSubRegion();
@@ -443,14 +443,14 @@ namespace Shared
             Trace.WriteLine($"Device Type : {DeviceInfo.BoardSide}");
         }
 
-        public void UpdateisBootLoader()
+        public void UpdateIsBootLoader()
         {
             if (IsBootLoader(out bool isBootLoader) == 0)
                 DeviceInfo.InBootMode = isBootLoader;
             Trace.WriteLine($"In bootmode : {DeviceInfo.InBootMode}");
         }
 
-        public void UpdateProduсtId()
+        public void UpdateProductId()
         {
             if (GetProductID(out string productID) == 0)
                 DeviceInfo.ProductID = productID;

@@ -55,27 +55,27 @@ namespace Tallarix
         /// </summary>
         public static FontDescription CreateFont(int value, bool isBold, string fontFamily = "Arial")
         {
-            Weight weigh = Weight.Normal;
+            Weight weight = Weight.Normal;
             if (isBold == true)
             {
                 if (Utils.IsItWindows() == true)
                 {
-                    weigh = Weight.Bold;
+                    weight = Weight.Bold;
                 }
                 else
                 {
-                    weigh = Weight.Normal;
+                    weight = Weight.Normal;
                 }
             }
             else
             {
                 if (Utils.IsItWindows() == true)
                 {
-                    weigh = Weight.Normal;
+                    weight = Weight.Normal;
                 }
                 else
                 {
-                    weigh = Weight.Light;
+                    weight = Weight.Light;
                 }
             }
             
@@ -88,7 +88,7 @@ namespace Tallarix
             {
                 Size = fontSize,
                 Family = fontFamily,
-                Weight = weigh
+                Weight = weight
             };
 
             return font;

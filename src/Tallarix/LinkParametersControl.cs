@@ -404,7 +404,7 @@ namespace Tallarix
 		/// <summary>
 		/// Any change in the frequency combo goes through the common change check.
 		/// </summary>
-		protected void OnSBusRateComboboxChanged(object sender, EventArgs e)
+		protected void OnFrequencyComboboxChanged(object sender, EventArgs e)
 		{
 		   
 			ConfigurationDataChanged();
@@ -466,9 +466,9 @@ namespace Tallarix
 
 			if (_deviceInfo != null && _deviceInfo.SupportFixedFrequencies)
 			{
-				var dialog2 = new YesNoDialog(Parent.Parent.Parent.Parent as MainWindow);
-				dialog2.SetMessage("Change will effect the fixed frequencies.\nDo you want to change ?");
-				int ans = dialog2.Run();
+				var dialog = new YesNoDialog(Parent.Parent.Parent.Parent as MainWindow);
+				dialog.SetMessage("Change will effect the fixed frequencies.\nDo you want to change ?");
+				int ans = dialog.Run();
 				if (ans == (int)ResponseType.No)
 				{
 					// Set before reverting so that the resulting toggle does not bring the
@@ -640,7 +640,7 @@ namespace Tallarix
 			UpgradeParametersButton.Hide ();
 			Hide ();
 
-			FrequencyCombobox.Changed += OnSBusRateComboboxChanged;
+			FrequencyCombobox.Changed += OnFrequencyComboboxChanged;
 			LinkModeCombobox.Changed += OnLinkModeComboboxChanged;
 			RestoreDefaultsButton.ButtonPressEvent += OnRestoreDefaultsButtonButtonPressEvent;
 			RestoreDefaultsButton.EnterNotifyEvent += OnRestoreDefaultsButtonEnterNotifyEvent;

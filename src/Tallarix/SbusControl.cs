@@ -129,11 +129,11 @@ namespace Tallarix
         private void ResetTable()
         {
             // Restores every row to Hold with an empty, disabled data entry.
-            foreach (ChannelSettingsItem radioButton in ChannelSettingsTable)
+            foreach (ChannelSettingsItem item in ChannelSettingsTable)
             {
-                radioButton.ChRadioButton.Active = true;
-                radioButton.SetRadioButton.Active = radioButton.DataEntry.Sensitive = false;
-                radioButton.DataEntry.Text = string.Empty;
+                item.ChRadioButton.Active = true;
+                item.SetRadioButton.Active = item.DataEntry.Sensitive = false;
+                item.DataEntry.Text = string.Empty;
             }
         }
 
@@ -245,7 +245,7 @@ namespace Tallarix
                 isChanged |= NewDeviceInfo.SBUSRate != this.DeviceInfo.SBUSRate;
                 int length = (ChannelSettingsTable.Children.Length) - 1;
                 int j = 0;
-                int index;
+                int value;
 
                 // The reverse walk matches SetTable, so j counts channels 1..16 as 0..15.
                 for (int i = length; i >= 0; i--)
@@ -253,17 +253,17 @@ namespace Tallarix
                     Console.WriteLine(((ChannelSettingsItem)ChannelSettingsTable.Children[i]).Header + " " + ((ChannelSettingsItem) ChannelSettingsTable.Children[i]).DataEntry.Text);
                     // Empty or non-numeric text is stored as 0, as for Hold rows.
                     if (!int.TryParse(((ChannelSettingsItem) ChannelSettingsTable.Children[i]).DataEntry.Text,
-                                     out index))
-                        index = 0;
+                                     out value))
+                        value = 0;
 
-                    if (index > 100)
-                        index = 100;
-                    else if (index < -100)
-                        index = -100;
+                    if (value > 100)
+                        value = 100;
+                    else if (value < -100)
+                        value = -100;
                     
                     // Keeps the low byte of the little-endian int, i.e. two's complement: -100
                     // becomes 0x9C.
-                    NewDeviceInfo.FailSafeChannelData[j] = BitConverter.GetBytes(index)[0];
+                    NewDeviceInfo.FailSafeChannelData[j] = BitConverter.GetBytes(value)[0];
 
                     // 1 means Set (custom value), 0 means Hold.
                     NewDeviceInfo.FailSafeChannelUpdate[j] =
