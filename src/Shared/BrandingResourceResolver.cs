@@ -134,7 +134,6 @@ namespace Shared
         {
             AssertModel();
             var resource = _model.OemId?.FirstOrDefault(s => string.Equals(s.Name, id, StringComparison.OrdinalIgnoreCase));
-            int res = 0;
             if (resource != null)
             {
                 var val = new System.ComponentModel.Int32Converter().ConvertFromString(resource.Value);
@@ -142,7 +141,7 @@ namespace Shared
                     return (int)val;
 
             }
-            return res;
+            return 0;
         }
 
         private static void AssertModel()

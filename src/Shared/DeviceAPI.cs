@@ -246,7 +246,7 @@ namespace Shared
 
                 // Receivers are refreshed only for a TX board whose DeviceInfo already holds a
                 // receiver list.
-                if ((DeviceInfo == null ? null : DeviceInfo.RegisteredDevices) != null && DeviceInfo.BoardSide == SIDE.TX)
+                if (DeviceInfo?.RegisteredDevices != null && DeviceInfo.BoardSide == SIDE.TX)
                 {
                     GetRegisteredDevices(out RegisteredReceiversList);
                     // The stored list is replaced only when the count differs; a same-sized list
@@ -572,7 +572,7 @@ namespace Shared
                     DeviceInfo.Frequencies = freqs;
                     // uint.MaxValue means no fixed frequency and shows as "Auto"; other values are
                     // integer-divided by 1000, e.g. 5805000 becomes "5805".
-                    DeviceInfo.FixedFrequency = (freq != uint.MaxValue) ? DeviceInfo.FixedFrequency = (freq / 1000).ToString() : DeviceInfo.FixedFrequency = "Auto";
+                    DeviceInfo.FixedFrequency = freq != uint.MaxValue ? (freq / 1000).ToString() : "Auto";
                     Trace.WriteLine("Frequency : " + DeviceInfo.FixedFrequency);
                 }
                 else

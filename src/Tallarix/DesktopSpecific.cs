@@ -107,7 +107,7 @@ namespace Tallarix
 
 			binding.Name = "basicHttpBinding";
 			binding.MaxBufferSize = int.MaxValue;
-			binding.MaxReceivedMessageSize = 2147483647;
+			binding.MaxReceivedMessageSize = int.MaxValue;
 			TimeSpan longTimeout = new TimeSpan(0, 15, 0);
 			binding.SendTimeout = longTimeout;
 			binding.OpenTimeout = longTimeout;

@@ -153,9 +153,9 @@ namespace Tallarix
         /// <param name="stage"> stage to end</param>
         public void EndStage(UpgradeStages stage)
         {
-            // Values of 4 or more are ignored. A negative cast value is not filtered and throws
-            // from the indexer.
-            if ((int)stage < 4)
+            // Undefined and anything past it are ignored. A negative value is not filtered and
+            // throws from the indexer.
+            if (stage < UpgradeStages.Undefined)
             {
                 this._images[(int)stage].Pixbuf = _checkIcon;
                 this._progressbars[(int)stage].Fraction = 1;

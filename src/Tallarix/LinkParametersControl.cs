@@ -142,7 +142,7 @@ namespace Tallarix
 				SetComboBoxes(deviceInfo);
 				_deviceInfo = deviceInfo;
 				// A clone keeps pending edits apart from the applied values held in _deviceInfo.
-				NewDeviceInfo = (DeviceInfo)deviceInfo.Clone();
+				NewDeviceInfo = deviceInfo.Clone();
 				// Update stays disabled until an edit differs from the applied settings.
 				UpgradeParametersLabel.Sensitive = UpgradeParametersButton.Sensitive = false;
 				SetValues(deviceInfo);
@@ -260,7 +260,7 @@ namespace Tallarix
 					dialog.Run();
 					deviceInfo.FixedFrequency = "Auto";
 					FrequencyCombobox.Active = 0;
-					NewDeviceInfo = (DeviceInfo)deviceInfo.Clone();
+					NewDeviceInfo = deviceInfo.Clone();
 					if (UpgradeClick != null)
 						UpgradeClick(null, null);
 				});
@@ -482,7 +482,7 @@ namespace Tallarix
 				// The list is rebuilt from a clone carrying the new bandwidth, so _deviceInfo
 				// keeps the applied values for the comparisons in ConfigurationDataChanged.
 				// Passing false means no "Auto" reset dialog appears here.
-				var tempDeviceInfo = (DeviceInfo)_deviceInfo.Clone();
+				var tempDeviceInfo = _deviceInfo.Clone();
 				tempDeviceInfo.Bandwidth = NewDeviceInfo.Bandwidth;
 				SetFixedFrequenciesItems(tempDeviceInfo, false);
 			}

@@ -83,7 +83,7 @@ namespace Tallarix
         {
             // Children come back in reverse attach order, so walking from the last index down
             // gives channel 1 first; length - i maps child i to array slot 0..15.
-            int length = (ChannelSettingsTable.Children.Length) - 1;
+            int length = ChannelSettingsTable.Children.Length - 1;
             for (int i = length; i >= 0; i--)
             {
                 ((ChannelSettingsItem)ChannelSettingsTable.Children[i]).ChRadioButton.Active = Convert.ToBoolean(device.FailSafeChannelUpdate[length - i]);
@@ -107,8 +107,7 @@ namespace Tallarix
             if ((b & 0x80) > 0)
             {
                 b = (byte)(b & ~0x80); // set sign bit to 0  
-                int intB = (int)b;
-                return intB - 128;
+                return b - 128;
             }
             else
             {
@@ -190,7 +189,7 @@ namespace Tallarix
             if (device.BoardSide == SIDE.TX)
             {
                 _ignoreSettingSelectedIndex = true;
-                TimeoutCombobox.Active = (int)device.FailSafeTimeout - 1;
+                TimeoutCombobox.Active = device.FailSafeTimeout - 1;
                 int selectedIndex;
                
                 switch (DeviceInfo.SBUSRate)
@@ -219,7 +218,7 @@ namespace Tallarix
         private void SetComboboxes(DeviceInfo device)
         {
             _ignoreSettingSelectedIndex = true;
-            TimeoutCombobox.Active = (int)device.FailSafeTimeout - 1;
+            TimeoutCombobox.Active = device.FailSafeTimeout - 1;
 
             //Sbus Rate manual selection
             SBusRateCombobox.Active = device.SBUSRate == 6300 ? 0 : 1;
@@ -235,15 +234,15 @@ namespace Tallarix
             if (_ignoreSettingSelectedIndex || DeviceInfo == null)
                 return;
 
-            if ((DeviceInfo) != null)
+            if (DeviceInfo != null)
             {
                 bool isChanged = false;
                 // The combo index 0..2 is stored as 1..3 seconds.
-                NewDeviceInfo.FailSafeTimeout = (byte)(TimeoutCombobox.Active + 1);
+                NewDeviceInfo.FailSafeTimeout = TimeoutCombobox.Active + 1;
                 isChanged |= NewDeviceInfo.FailSafeTimeout != this.DeviceInfo.FailSafeTimeout;
                 NewDeviceInfo.SBUSRate = SBusRateCombobox.Active == 0 ? 6300 : 15000;
                 isChanged |= NewDeviceInfo.SBUSRate != this.DeviceInfo.SBUSRate;
-                int length = (ChannelSettingsTable.Children.Length) - 1;
+                int length = ChannelSettingsTable.Children.Length - 1;
                 int j = 0;
                 int value;
 
